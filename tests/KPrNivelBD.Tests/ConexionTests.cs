@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using KPrNivelBD;
 using Xunit;
 
@@ -10,18 +8,14 @@ namespace KPrNivelBD.Tests
 		[Fact]
 		public void ProgramLoginSinServidorDevuelveCeroYElError()
 		{
-			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-			l.Start();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-
+			string port = Servidor.PuertoLibre();
 			KPrNivel k = new KPrNivel();
-			k.Set_Appserver("localhost", port.ToString());
+			k.Set_Appserver("localhost", port);
 			object outData;
 			string error;
 			Assert.Equal(0, k.ProgramLogin(new object[] { "admin", "clave" }, out outData, out error));
 			Assert.Equal(0, outData);
-			Assert.Contains(port.ToString(), error);
+			Assert.Contains(port, error);
 		}
 	}
 }
