@@ -98,7 +98,6 @@ namespace KPrNivelBD.ServiceReference
 
 		public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
 		{
-			Sesion();
 			pStError = "";
 			try
 			{
