@@ -54,6 +54,7 @@ namespace KPrNivelBD.Tests
 			object datos;
 			string error;
 			Assert.Equal(0, k.ProgramLogin(new object[] { "admin", "admin" }, out datos, out error));
+			Assert.IsType<object[]>(datos);
 			return k;
 		}
 

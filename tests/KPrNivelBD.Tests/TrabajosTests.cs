@@ -7,18 +7,26 @@ namespace KPrNivelBD.Tests
 	/// <summary>
 	/// One test a job of KPrNivel, against the stand-in server.
 	/// </summary>
-	public class TrabajosTests : IClassFixture<Servidor>, IDisposable
+	public class TrabajosTests : IClassFixture<TrabajosTests.Conectado>
 	{
-		readonly KPrNivel k;
-
-		public TrabajosTests(Servidor s)
+		/// <summary>
+		/// The stand-in and one KPrNivel logged in to it, as a caller uses it for many calls.
+		/// </summary>
+		public class Conectado : Servidor
 		{
-			k = s.Conectar();
+			public readonly KPrNivel k;
+
+			public Conectado()
+			{
+				k = Conectar();
+			}
 		}
 
-		public void Dispose()
+		readonly KPrNivel k;
+
+		public TrabajosTests(Conectado c)
 		{
-			k.Dispose();
+			k = c.k;
 		}
 
 		object Valor(string sql, object valor)
@@ -34,7 +42,7 @@ namespace KPrNivelBD.Tests
 			object datos;
 			string error;
 			Assert.Equal(0, k.ProgramLogin(new object[] { "admin", "admin" }, out datos, out error));
-			Assert.Equal(new object[] { "admin", "EMP01" }, datos);
+			Assert.Equal(new object[] { "admin", Valor("select empresa from usuarios where usuario = ?", "admin") }, datos);
 			Assert.Equal("", error);
 			Assert.Equal(1, k.ProgramLogin(new object[] { "admin", "otra" }, out datos, out error));
 			Assert.Equal("Usuario o clave no válidos", error);
