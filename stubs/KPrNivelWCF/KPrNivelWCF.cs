@@ -1,7 +1,6 @@
 // Stand-in for the application server's IKPrNivelWCF: each answer is computed from what it is
 // sent and from the SQLite database given at start; each table is an IAppServer provider.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ServiceModel;
 using Mono.Data.Sqlite;
@@ -18,7 +17,7 @@ namespace KPrNivelBD.ServiceReference
 
 		// Runs pStSQL with the values bound in order to its ? placeholders, reading at most
 		// pMax rows (all when pMax < 0); returns the rows read, or changed when none are read.
-		static int Ejecutar(string pStSQL, IList pValores, int pMax, out object[] pFilas)
+		static int Ejecutar(string pStSQL, object[] pValores, int pMax, out object[] pFilas)
 		{
 			List<object> filas = new List<object>();
 			using (SqliteConnection c = new SqliteConnection(Base))
@@ -61,10 +60,15 @@ namespace KPrNivelBD.ServiceReference
 			return "\"" + pStNombre.Replace("\"", "\"\"") + "\"";
 		}
 
+		static object[] Columnas(string ProviderName)
+		{
+			return Array.ConvertAll(Leer("select name from pragma_table_info(?)", ProviderName), f => ((object[])f)[0]);
+		}
+
 		// The provider's first column, quoted.
 		static string Clave(string ProviderName)
 		{
-			return Tabla((string)((object[])Leer("select name from pragma_table_info(?)", ProviderName)[0])[0]);
+			return Tabla((string)Columnas(ProviderName)[0]);
 		}
 
 		static object[] Resto(object[] pDataIN)
@@ -195,7 +199,7 @@ namespace KPrNivelBD.ServiceReference
 		public object AS_GetParams(string ProviderName, ref object OwnerData)
 		{
 			Sesion();
-			return Array.ConvertAll(Leer("select name from pragma_table_info(?)", ProviderName), f => ((object[])f)[0]);
+			return Columnas(ProviderName);
 		}
 
 		public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
