@@ -57,8 +57,7 @@ namespace KPrNivelBD
 				throw new System.Runtime.InteropServices.COMException(g_Txterror);
 		}
 		/// <summary>
-		/// Every call replaces the channel, and the previous one is neither closed nor aborted
-		/// here.
+		/// Every call replaces the channel, and the previous one is released here.
 		/// </summary>
 		public void Set_Appserver(string valueA, string valueB)
 		{
@@ -66,6 +65,7 @@ namespace KPrNivelBD
 			g_valueB = valueB;
 
 			KactusDiscovery.ServiceWrapper<ServiceReference.IKPrNivelWCF> sw = new KactusDiscovery.ServiceWrapper<ServiceReference.IKPrNivelWCF>(valueA, valueB);
+			Dispose();
 			com = sw.Channel;
 		}
 
@@ -599,8 +599,8 @@ namespace KPrNivelBD
         #region Miembros de IDisposable
 
         /// <summary>
-        /// A faulted WCF channel must be aborted, because Close on it throws. Only the current
-        /// channel is released here.
+        /// A faulted WCF channel must be aborted, because Close on it throws, and so must one
+        /// whose Close fails. Only the current channel is released here.
         /// </summary>
         public void Dispose()
         {
@@ -610,7 +610,14 @@ namespace KPrNivelBD
                 if (channel.State == System.ServiceModel.CommunicationState.Faulted)
                     channel.Abort();
                 else
-                    channel.Close();
+                    try
+                    {
+                        channel.Close();
+                    }
+                    catch (Exception)
+                    {
+                        channel.Abort();
+                    }
             }
         }
 
