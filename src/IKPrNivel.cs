@@ -17,7 +17,7 @@ namespace KPrNivelBD
 		/// Must be called first to create the channel, and then ProgramLogin, before any other
 		/// member is used.
 		/// </summary>
-		void Set_Appserver( string valueA, string valueB );
+		void Set_Appserver( string servidor, string puerto );
 
 		#region Metodos IAsO
 		/// <summary>

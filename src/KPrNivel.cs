@@ -32,7 +32,7 @@ namespace KPrNivelBD
 		/// Endpoint arguments kept by Set_Appserver so that InicializaServer can rebuild the
 		/// channel after a dropped connection.
 		/// </summary>
-		string g_valueA, g_valueB;
+		string g_servidor, g_puerto;
 
 		//String used to show to the user in case of lost conecction.
 		string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
@@ -49,7 +49,7 @@ namespace KPrNivelBD
 		/// </summary>
 		private void InicializaServer()
 		{
-			Set_Appserver( g_valueA, g_valueB );
+			Set_Appserver( g_servidor, g_puerto );
 			// A re-login result of 1 is treated as failure and raised with the service's error
 			// text. ProgramLogin returns 0 when the connection itself drops again, so that case
 			// does not throw here.
@@ -59,12 +59,12 @@ namespace KPrNivelBD
 		/// <summary>
 		/// Every call replaces the channel, and the previous one is released here.
 		/// </summary>
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string servidor, string puerto)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
+			g_servidor = servidor;
+			g_puerto = puerto;
 
-			KactusDiscovery.ServiceWrapper<ServiceReference.IKPrNivelWCF> sw = new KactusDiscovery.ServiceWrapper<ServiceReference.IKPrNivelWCF>(valueA, valueB);
+			KactusDiscovery.ServiceWrapper<ServiceReference.IKPrNivelWCF> sw = new KactusDiscovery.ServiceWrapper<ServiceReference.IKPrNivelWCF>(servidor, puerto);
 			Dispose();
 			com = sw.Channel;
 		}

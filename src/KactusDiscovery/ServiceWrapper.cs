@@ -3,16 +3,16 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
 	/// <summary>
-	/// Opens a channel of contract T to the application server at net.tcp://valueA:valueB/T.
+	/// Opens a channel of contract T to the application server at net.tcp://servidor:puerto/T.
 	/// </summary>
 	public class ServiceWrapper<T>
 	{
 		public T Channel;
 
-		public ServiceWrapper(string valueA, string valueB)
+		public ServiceWrapper(string servidor, string puerto)
 		{
 			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-				new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+				new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/" + typeof(T).Name));
 			Channel = factory.CreateChannel();
 		}
 	}
