@@ -331,12 +331,11 @@ namespace KPrNivelBD
 				//Save the strings to be used in case of a lost connection to the server.
 				g_data_in = p_data_in;
 				
-				// The input is stored before this cast, so even a non-array value becomes the
+				// The input is stored before the cast below, so even a non-array value becomes the
 				// replay input for later reconnects.
-				Object[] objDatos=(Object[])p_data_in;
 				object[] objResult;
                 
-				int ret_val1 = com.ProgramLogin(objDatos, out objResult, out p_txtError);
+				int ret_val1 = com.ProgramLogin((Object[])p_data_in, out objResult, out p_txtError);
 
 				p_data_out = objResult;
 
@@ -463,9 +462,8 @@ namespace KPrNivelBD
 			{
 				try
 				{
-					object[] kk=(object[])pArrPrograma;
 					object[] pDataOut1;
-					com.BuscarPathProgramaArreglo(kk, pStParams, pStTipUsua, pStCodUsua ,out pDataOut1);
+					com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua ,out pDataOut1);
 					pDataOUT = pDataOut1;
 				}
 				catch (System.ServiceModel.FaultException e)
@@ -493,9 +491,7 @@ namespace KPrNivelBD
 			{
 				try
 				{
-					object[] p=(object[])pDataIN;
-					int ret_val1 = com.GenerarRMT(p);
-					return ret_val1;
+					return com.GenerarRMT((object[])pDataIN);
                 }
                 catch (System.ServiceModel.FaultException e)
                 {
@@ -521,8 +517,7 @@ namespace KPrNivelBD
 			{
 				try
 				{
-					object[] p=(object[])pDataIN;
-					com.AsignaEmpresa(p);
+					com.AsignaEmpresa((object[])pDataIN);
                 }
                 catch (System.ServiceModel.FaultException e)
                 {
@@ -547,12 +542,11 @@ namespace KPrNivelBD
 			// ejecuta sentencias/Store procedures Genericos y devuelve datos desde el servidor de BD...
 			public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
 			{
-				object[] p,pDataOut1;
+				object[] pDataOut1;
 
 				try
 				{
-					p=(object[])pDataIN;
-					int ret_val1 =  com.EjecutarSQL(p, out pDataOut1, out pStError);
+					int ret_val1 =  com.EjecutarSQL((object[])pDataIN, out pDataOut1, out pStError);
 					pDataOUT=pDataOut1;
 					return ret_val1;
 				}
@@ -566,10 +560,9 @@ namespace KPrNivelBD
                     // and repeats the call once, and a second failure escapes unwrapped.
                     InicializaServer();
 
-					object[] _p,_pDataOut1;
-					_p=(object[])pDataIN;
+					object[] _pDataOut1;
 
-					int _ret_val1 =  com.EjecutarSQL(_p, out _pDataOut1, out pStError);
+					int _ret_val1 =  com.EjecutarSQL((object[])pDataIN, out _pDataOut1, out pStError);
 					pDataOUT=_pDataOut1;
 
 					return _ret_val1;
@@ -578,10 +571,9 @@ namespace KPrNivelBD
 				{
 					InicializaServer();
 
-					object[] _p,_pDataOut1;
-					_p=(object[])pDataIN;
+					object[] _pDataOut1;
 
-					int _ret_val1 =  com.EjecutarSQL(_p, out _pDataOut1, out pStError);
+					int _ret_val1 =  com.EjecutarSQL((object[])pDataIN, out _pDataOut1, out pStError);
 					pDataOUT=_pDataOut1;
 
 					return _ret_val1;
