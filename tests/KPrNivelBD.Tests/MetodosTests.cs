@@ -5,9 +5,9 @@ using Xunit;
 namespace KPrNivelBD.Tests
 {
 	/// <summary>
-	/// One test a job of KPrNivel, against the stand-in server.
+	/// One test for each method of KPrNivel, against the stand-in server.
 	/// </summary>
-	public class TrabajosTests : IClassFixture<TrabajosTests.Conectado>
+	public class MetodosTests : IClassFixture<MetodosTests.Conectado>
 	{
 		/// <summary>
 		/// The stand-in and one KPrNivel logged in to it, as a caller uses it for many calls.
@@ -24,7 +24,7 @@ namespace KPrNivelBD.Tests
 
 		readonly KPrNivel k;
 
-		public TrabajosTests(Conectado c)
+		public MetodosTests(Conectado c)
 		{
 			k = c.k;
 		}
